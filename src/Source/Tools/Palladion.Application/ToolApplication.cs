@@ -54,11 +54,11 @@ namespace torneTec.EIF.Tools.Application
 
         public Dictionary<UInt64, UInt64> GetFreeSpaces()
         {
-            Dictionary<UInt64, UInt64> f = new Dictionary<UInt64, UInt64>();
+            Dictionary<UInt64, UInt64> freeSpaces = new Dictionary<UInt64, UInt64>();
 
             foreach (IObjectBase free in FreeSegments)
             {
-                f.Add(datAddress.GetValue(free), datLength.GetValue(free));
+                freeSpaces.Add(datAddress.GetValue(free), datLength.GetValue(free));
             }
 
             foreach (IObjectBase relocated in RelocatedSegments)
@@ -68,9 +68,9 @@ namespace torneTec.EIF.Tools.Application
 
                 UInt64? emptySpaceToBeRemoved = null, freeLeft = null, freeLeftLen = null, freeRight = null, freeRightLen = null;
 
-                foreach (UInt64 spaceAddress in f.Keys)
+                foreach (UInt64 spaceAddress in freeSpaces.Keys)
                 {
-                    UInt64 spaceLength = f[spaceAddress];
+                    UInt64 spaceLength = freeSpaces[spaceAddress];
 
                     if (relocatedAddress >= spaceAddress && relocatedAddress + relocatedLength <= spaceAddress + spaceLength)
                     {
@@ -100,21 +100,21 @@ namespace torneTec.EIF.Tools.Application
 
                 if (emptySpaceToBeRemoved.HasValue)
                 {
-                    f.Remove(emptySpaceToBeRemoved.Value);
+                    freeSpaces.Remove(emptySpaceToBeRemoved.Value);
                 }
 
                 if (freeLeft.HasValue)
                 {
-                    f.Add(freeLeft.Value, freeLeftLen.Value);
+                    freeSpaces.Add(freeLeft.Value, freeLeftLen.Value);
                 }
 
                 if (freeRight.HasValue)
                 {
-                    f.Add(freeRight.Value, freeRightLen.Value);
+                    freeSpaces.Add(freeRight.Value, freeRightLen.Value);
                 }
             }
 
-            return f.OrderBy(o => o.Key).ToDictionary(o => o.Key, o => o.Value);
+            return freeSpaces.OrderBy(o => o.Key).ToDictionary(o => o.Key, o => o.Value);
         }
     }
 }
